@@ -49,7 +49,7 @@ namespace RDMExport
 
             if (RDMServer.LoginRDMServer() == 0)
             {
-                String[] fac_names = RDMServer.GetLoadedFacilityDbs();
+                List<String> fac_names = RDMServer.GetLoadedFacilityDbs();
                 foreach (String value in fac_names)
                 {
                     chb_lst_FacilityDB.Items.Add(value, true);
@@ -134,9 +134,9 @@ namespace RDMExport
                     Log.Information("LoadData() - Loading data from RDMServer :: Begin");
 
                     Log.Information("Export Site_Product Data:: Begin");
-                    ExportSiteData(RDMServer.OpenDatabase("ksnet_SITE", Database.DBType.Site));
+                    ExportSiteData(RDMServer.OpenDatabase("ksnet_SITE", Database.DBType.eSiteDB));
                     IncrementProgressBar();
-                    ExportProductData(RDMServer.OpenDatabase("ksnet_PRODUCT", Database.DBType.Product));
+                    ExportProductData(RDMServer.OpenDatabase("ksnet_PRODUCT", Database.DBType.eProductDB));
                     IncrementProgressBar();
                     RDMExporterWriters.Product_Site_DatabaseToSQL writeSitePrdDbToSQL =
                                                                 new RDMExporterWriters.Product_Site_DatabaseToSQL();
