@@ -179,6 +179,7 @@ namespace RDMExport
                     {
                         MessageBox.Show("The KeystoneWeb software is running in the Demo version or the Full version has not been activated.  \n Please purchase the full version of KeystoneWeb in order to use the Migration Tool.");
                         Application.Exit();
+                        return;
                     }
 
                     if (Service.IsUpgradeRequired(dest_connection_string))
@@ -190,6 +191,7 @@ namespace RDMExport
                         sb.Append("Click OK to exit.");
                         MessageBox.Show(sb.ToString(), "Upgrade Required", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         Application.Exit();
+                        return;
                     }
 
                     try

@@ -22,11 +22,14 @@ namespace RDMExport.Tests
             AppDomain program = AppDomain.CreateDomain("RDMExport", null, new AppDomainSetup { ApplicationBase = folder, ConfigurationFile = System.IO.Path.Combine(folder, "RDMExport.exe.config") });
             try
             {
-                Ui.Run(() =>
+                var run = new System.Threading.Thread(() =>
                 {
                     program.DoCallBack(Watch);
                     program.ExecuteAssemblyByName("RDMExport");
-                }, seconds: 60);
+                });
+                run.SetApartmentState(System.Threading.ApartmentState.STA);
+                run.Start();
+                Assert.True(run.Join(TimeSpan.FromSeconds(60)), "the program did not close");
 
                 Assert.Contains(" Keystone Migration Tool 1.5.0.0", LoggingHelper.ReadLogFile());
                 Assert.Equal("MigrationTool Ver. 1.5.0.0", program.GetData("label"));

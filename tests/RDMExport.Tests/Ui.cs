@@ -21,20 +21,47 @@ namespace RDMExport.Tests
         private static readonly FieldInfo MessageText = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic)
             ?.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 
+        private static Control thread;
+
+        /// <summary>
+        /// The one UI thread of the tests, as the program has one: it runs a message loop, again
+        /// after the program's own Application.Exit.
+        /// </summary>
+        private static Control UiThread()
+        {
+            if (thread == null)
+            {
+                var ready = new ManualResetEventSlim();
+                var ui = new Thread(() =>
+                {
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                    thread = new Control();
+                    thread.CreateControl();
+                    ready.Set();
+                    while (true)
+                        Application.Run();
+                }) { IsBackground = true };
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                ready.Wait();
+            }
+            return thread;
+        }
+
         public static void Run(Action steps, DialogResult answer = DialogResult.OK, int seconds = 300)
         {
             lock (Messages) Messages.Clear();
             Exception failure = null;
+            var done = new ManualResetEventSlim();
             using (AnswerMessageBoxes(answer))
             {
-                var thread = new Thread(() =>
+                UiThread().BeginInvoke((Action)(() =>
                 {
                     try { steps(); }
                     catch (Exception ex) { failure = ex; }
-                });
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-                Assert.True(thread.Join(TimeSpan.FromSeconds(seconds)), "the steps did not finish in time");
+                    finally { done.Set(); }
+                }));
+                Assert.True(done.Wait(TimeSpan.FromSeconds(seconds)), "the steps did not finish in time");
             }
             if (failure != null)
                 throw new Exception("The steps failed: " + failure.Message, failure);
