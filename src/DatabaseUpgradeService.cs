@@ -10,12 +10,12 @@ namespace NxGenKeystone.DatabaseUpgrade
     public static class Service
     {
         /// <summary>
-        /// Removes what the migration leaves behind in the web database that the web product
-        /// does not use: records of facilities that are gone and users without a login.
+        /// Removes what the migration leaves in the web database that the web product cannot use:
+        /// users without a login, and facility memberships whose user or facility is gone.
         /// </summary>
         private const string KS600CleanupScript =
-            "DELETE FROM [FacilityUser] WHERE FacilityID NOT IN (SELECT ID FROM [Facility]);" +
-            "DELETE FROM [Users] WHERE UserLogin IS NULL OR UserLogin = '';";
+            "DELETE FROM [Users] WHERE UserLogin IS NULL OR UserLogin = '';" +
+            "DELETE FROM [FacilityUser] WHERE FacilityID NOT IN (SELECT ID FROM [Facility]) OR UserID NOT IN (SELECT ID FROM [Users]);";
 
         /// <summary>True when the web database's version is below this tool's version.</summary>
         public static bool IsUpgradeRequired(string connectionString)

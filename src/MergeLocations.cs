@@ -286,7 +286,8 @@ namespace RDMExport
                 LoggingHelper.Info("Completed cleanup of Keystone 600 data in Keystone Web database.");
                 migrateProgressBar.Value = migrateProgressBar.Maximum;
                 MessageBox.Show("Data migrated to Keystone Web from KS600n5.");
-                Application.Exit();
+                // LoadData runs on the worker's thread; the windows are closed on their own.
+                Invoke(new Action(Application.Exit));
             }
             catch (Exception ex){
                 MessageBox.Show("Error occurred during migration process. See below for details.\n" + ex.Message);
@@ -666,8 +667,6 @@ namespace RDMExport
 
                     DropStagingDB(PartialConnectionString);
                     LoggingHelper.Info("MigrateToKeystoneWeb  :: RDBMDB Deleted Successfully.");
-                    Application.Exit();
-                    LoggingHelper.Info("MigrateToKeystoneWeb  :: ActiveFome Close");
                 }
                 catch (Exception ex)
                 {

@@ -181,7 +181,8 @@ namespace RDMExport
 
                 migrateProgressBar.Value = migrateProgressBar.Maximum;
                 MessageBox.Show("Data migrated to Keystone Web from KS600n5.");
-                Application.Exit();
+                // LoadData runs on the worker's thread; the windows are closed on their own.
+                Invoke(new Action(Application.Exit));
             }
             catch (Exception msgg)
             {

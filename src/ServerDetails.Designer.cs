@@ -152,7 +152,6 @@ namespace RDMExport
             this.rb_MergeMigrate.TabIndex = 50;
             this.rb_MergeMigrate.Text = "Migrate and Merge Locations ( Facilities )";
             this.rb_MergeMigrate.UseVisualStyleBackColor = true;
-            this.rb_MergeMigrate.Visible = false;
             this.rb_MergeMigrate.CheckedChanged += new System.EventHandler(this.rb_MergeMigrate_CheckedChanged);
             // 
             // rb_PlainMigration
@@ -167,7 +166,6 @@ namespace RDMExport
             this.rb_PlainMigration.TabStop = true;
             this.rb_PlainMigration.Text = "Standard Migration";
             this.rb_PlainMigration.UseVisualStyleBackColor = true;
-            this.rb_PlainMigration.Visible = false;
             this.rb_PlainMigration.CheckedChanged += new System.EventHandler(this.rb_PlainMigration_CheckedChanged);
             // 
             // txt_DBName

@@ -111,7 +111,7 @@ namespace RDMExport
         }
 
         /// <summary>
-        /// The work is marshalled through Invoke, so the checks, CreateDB and the RDM_DBList dialog
+        /// The work is marshalled through Invoke, so the checks, CreateDB and the migration dialog
         /// all run on the UI thread. The worker waits for Invoke to return, so RunWorkerCompleted
         /// re-enables the inputs only after that dialog has closed.
         /// </summary>
@@ -302,7 +302,7 @@ namespace RDMExport
                 // CreateTables connects with Global_Partial_Connection_String plus this catalog,
                 // not with connection_String, so that field must already be set.
                 CreateTables(RDM_FacilityDB);
-                RDM_DBList windows = new RDM_DBList();
+                Form windows = Global_PlainMigration ? (Form)new RDM_DBList() : new MergeLocations();
                 windows.ShowDialog();
 
             }
@@ -537,8 +537,8 @@ namespace RDMExport
 
         /// <summary>
         /// Each radio handler sets the other button. The loop stops because assigning an unchanged
-        /// Checked value raises no CheckedChanged. Both buttons are hidden, so
-        /// Global_PlainMigration stays true.
+        /// Checked value raises no CheckedChanged. Global_PlainMigration picks the window that
+        /// CreateDB opens.
         /// </summary>
         private void rb_PlainMigration_CheckedChanged(object sender, EventArgs e)
         {

@@ -20,6 +20,13 @@ namespace RDMExport.Tests
             }
         }
 
+        /// <summary>Puts the web database back as the stand-in seeds it.</summary>
+        public static void ResetWebDatabase()
+        {
+            Scalar("master", "IF EXISTS(select * from sys.databases where name='KeystoneWeb') DROP DATABASE [KeystoneWeb]; CREATE DATABASE [KeystoneWeb];");
+            Scalar("KeystoneWeb", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "KeystoneWeb.sql")));
+        }
+
         public static bool DatabaseExists(string name)
         {
             return Convert.ToInt32(Scalar("master", "SELECT COUNT(*) FROM sys.databases WHERE name = '" + name + "'")) == 1;

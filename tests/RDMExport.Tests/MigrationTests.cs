@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace RDMExport.Tests
+{
+    public class MigrationTests
+    {
+        /// <summary>
+        /// Sets the globals as ConnectingToServer sets them past its checks, runs CreateDB, and runs
+        /// the steps on the migration window that it opens; the window is closed after them.
+        /// </summary>
+        internal static void InMigrationWindow<T>(bool plainMigration, Action<T> steps, DialogResult answer = DialogResult.OK) where T : Form
+        {
+            LoggingHelper.Info("Test: " + typeof(T).Name);
+            ServerDetails.Global_Partial_Connection_String = Sql.Server;
+            ServerDetails.Global_Destination_DBName = "KeystoneWeb";
+            ServerDetails.Global_PlainMigration = plainMigration;
+            Exception failure = null;
+            T window = null;
+            Ui.Run(() =>
+            {
+                var watch = new Timer { Interval = 100 };
+                watch.Tick += (s, e) =>
+                {
+                    T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                    if (form == null)
+                        return;
+                    watch.Stop();
+                    window = form;
+                    try { steps(form); }
+                    catch (Exception ex) { failure = ex; }
+                    form.Close();
+                };
+                watch.Start();
+                using (var server = new ServerDetails())
+                    server.CreateDB("RDMDB", Sql.Server + ";Initial Catalog=master");
+                watch.Dispose();
+                // The program leaves the closed window to the end of its process; the next test opens its own.
+                window?.Dispose();
+            }, answer);
+            if (failure != null)
+                throw new Exception("The steps failed: " + failure.Message, failure);
+            if (window == null)
+                Assert.Fail("no " + typeof(T).Name + " window opened: " + string.Join("; ", Ui.TakeMessages()));
+        }
+
+        /// <summary>
+        /// Runs a migration window as CreateDB opens it, on a fresh staging database, but not as a
+        /// modal dialog: the migration ends with Application.Exit, which under Mono disposes the
+        /// window yet leaves a modal loop waiting. Returns the messages shown.
+        /// </summary>
+        internal static string[] RunMigration<T>(bool plainMigration, Action<T> setUp) where T : Form
+        {
+            LoggingHelper.Info("Test: " + typeof(T).Name);
+            ServerDetails.Global_Partial_Connection_String = Sql.Server;
+            ServerDetails.Global_Destination_DBName = "KeystoneWeb";
+            ServerDetails.Global_PlainMigration = plainMigration;
+            Sql.ResetWebDatabase();
+            Sql.Scalar("master", "IF EXISTS(select * from sys.databases where name='RDMDB') DROP DATABASE [RDMDB]; CREATE DATABASE [RDMDB];");
+            Ui.Run(() =>
+            {
+                using (var server = new ServerDetails())
+                    server.CreateTables("RDMDB");
+                var form = (T)Activator.CreateInstance(typeof(T));
+                form.Show();
+                setUp(form);
+                Migrate(form);
+                form.Dispose();
+            });
+            return Ui.TakeMessages();
+        }
+
+        /// <summary>Clicks the migrate button and waits until the migration is over.</summary>
+        internal static void Migrate(Form form)
+        {
+            var worker = Ui.Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorkerProcess");
+            Ui.Click(form, "btn_Load2SQL_Click");
+            Ui.PumpUntil(() => !worker.IsBusy);
+        }
+
+        internal static string[] DoorsOf(string facility)
+        {
+            var doors = (string)Sql.Scalar("KeystoneWeb", "SELECT STUFF((SELECT ','+d.DoorNumber FROM Door d JOIN Facility f ON f.ID = d.FacilityID WHERE f.FacilityName = '" + facility + "' FOR XML PATH('')),1,1,'')");
+            return (doors ?? "").Split(',').OrderBy(d => d).ToArray();
+        }
+
+        [Fact]
+        public void FacilityListLeavesOutWhatTheWebDatabaseHoldsAndChecksAll()
+        {
+            Sql.ResetWebDatabase();
+            InMigrationWindow<RDM_DBList>(true, form =>
+            {
+                var list = Ui.Field<CheckedListBox>(form, "chb_lst_FacilityDB");
+                var all = Ui.Field<CheckBox>(form, "chkbox_MigrateAll");
+                Assert.Equal(new[] { "Main_Campus", "North_Campus" }, list.Items.Cast<string>());
+                Assert.Equal(2, list.CheckedItems.Count);
+                Assert.Equal("West_Campus", Sql.Scalar("RDMDB", "SELECT FacilityName FROM Web_Facility"));
+
+                all.Checked = false;
+                Assert.Empty(list.CheckedItems);
+                Ui.Click(form, "btn_Load2SQL_Click");
+                Assert.Equal(new[] { "Select at least one Facility to proceed." }, Ui.TakeMessages());
+                all.Checked = true;
+                Assert.Equal(2, list.CheckedItems.Count);
+            });
+        }
+
+        [Fact]
+        public void StandardMigrationCarriesTheCheckedFacilitiesIntoTheWebDatabase()
+        {
+            Assert.Equal(new[] { "Data migrated to Keystone Web from KS600n5." }, RunMigration<RDM_DBList>(true, form => { }));
+            Assert.Equal(new[] { "101", "102" }, DoorsOf("Main_Campus"));
+            Assert.Equal(new[] { "201", "202" }, DoorsOf("North_Campus"));
+            foreach (string table in new[] { "FacilitySetting", "FacilityZone", "Building", "FacilityDescription", "Department", "Employee", "EmployeeTitle", "EmployeeType",
+                "BestSystem", "KeymarkSelection", "BestKey", "ControlKey", "CoremarkSelection", "Keyway", "Core", "Keyring", "BestLock", "Door", "DoorType", "FacilityProduct",
+                "FacilityUser", "LostItem", "StolenItem", "DestroyedItem", "UnassignedItem", "History", "EmployeeDeleted", "DoorDeleted", "MasterKey", "Keymark", "Coremark",
+                "Cabinet", "Hook", "HookDeleted", "KeymarkStatus", "Site", "SiteDescription", "SiteAudit", "Report", "Product", "ProductDescription", "Manufacturer" })
+                Assert.True(Convert.ToInt32(Sql.Scalar("KeystoneWeb", "SELECT COUNT(*) FROM " + table)) > 0, table + " is empty");
+            // The site user whose login the web database has is not migrated again; the other is, with its password encrypted.
+            Assert.Equal(1, Convert.ToInt32(Sql.Scalar("KeystoneWeb", "SELECT COUNT(*) FROM Users WHERE UserLogin = 'admin'")));
+            var encrypted = (byte[])Ui.Call(typeof(RDM_DBList), "EncryptStringToBytes_Aes", "PASSWORD2", RDM_DBList.myKey, RDM_DBList.myIV);
+            Assert.Equal(System.Text.Encoding.UTF8.GetString(encrypted), Sql.Scalar("KeystoneWeb", "SELECT Password FROM Users WHERE UserLogin = 'JSMITH'"));
+            // The OPBY procedure ran: a coremark is operated by its keymark and the master selected over it.
+            var opby = (string)Sql.Scalar("KeystoneWeb", "SELECT OPBY FROM Coremark WHERE KS600FacilityID = 1 AND KS600ID = 2");
+            Assert.Equal(new[] { "AA1", "AB1" }, opby.Split(',').OrderBy(k => k));
+            Assert.False(Sql.DatabaseExists("RDMDB"));
+        }
+    }
+}
