@@ -127,5 +127,80 @@ namespace RDMExport.Tests
             Assert.Equal(new[] { "AA1", "AB1" }, opby.Split(',').OrderBy(k => k));
             Assert.False(Sql.DatabaseExists("RDMDB"));
         }
+
+        [Theory]
+        [InlineData(true, "A_101,A_102,201,202")]
+        [InlineData(false, "101_A,102_A,201,202")]
+        public void MergeMigrationMakesOneLocationWithItsRecordsToldApart(bool prefix, string doors)
+        {
+            string[] messages = RunMigration<MergeLocations>(false, form =>
+            {
+                SelectFacilities(form, ("Main_Campus", "A"), ("North_Campus", ""));
+                Ui.Field<RadioButton>(form, prefix ? "rb_Prefix" : "rb_Suffix").Checked = true;
+                Ui.Field<TextBox>(form, "txt_MergeLocation").Text = "Merged Location";
+            });
+
+            Assert.Equal(new[] { "Data migrated to Keystone Web from KS600n5." }, messages);
+            Assert.Equal(doors.Split(',').OrderBy(d => d), DoorsOf("Merged Location"));
+            Assert.Equal(0, Convert.ToInt32(Sql.Scalar("KeystoneWeb", "SELECT COUNT(*) FROM Facility WHERE FacilityName IN ('Main_Campus', 'North_Campus')")));
+        }
+
+        internal static void SelectFacilities(MergeLocations form, params (string Facility, string Demarcation)[] selected)
+        {
+            foreach (DataGridViewRow row in Ui.Field<DataGridView>(form, "dgv_Facilities").Rows)
+            {
+                if (row.IsNewRow)
+                    continue;
+                var choice = selected.FirstOrDefault(s => s.Facility == (string)row.Cells["Facility"].Value);
+                row.Cells["Select"].Value = choice.Facility != null;
+                row.Cells["Demarcation"].Value = choice.Demarcation ?? "";
+            }
+        }
+
+        [Fact]
+        public void MergeRulesStopTheMigrationWithTheirMessage()
+        {
+            Sql.ResetWebDatabase();
+            InMigrationWindow<MergeLocations>(false, form =>
+            {
+                var name = Ui.Field<TextBox>(form, "txt_MergeLocation");
+                string Try()
+                {
+                    Ui.Click(form, "btn_Load2SQL_Click");
+                    return Assert.Single(Ui.TakeMessages());
+                }
+
+                name.Text = "";
+                Assert.Equal("Location Name cannot be blank.", Try());
+                name.Text = "Bad/Name";
+                Assert.StartsWith("Please note that only following characters are allowed for Location Name:", Try());
+                name.Text = "Merged Location";
+                SelectFacilities(form, ("Main_Campus", "A"));
+                Assert.Equal("Select at least 2 Facilities to proceed.", Try());
+                SelectFacilities(form, ("Main_Campus", "A"), ("North_Campus", "B"));
+                Assert.Equal("Demarcation is provided for all selected Facilities. Remove Demarcation for any one Facility.", Try());
+                SelectFacilities(form, ("Main_Campus", "A"), ("North_Campus", ""), ("West_Campus", ""));
+                Assert.StartsWith("Demarcation is not provided for more than one selected Facilities.", Try());
+                SelectFacilities(form, ("Main_Campus", "A"), ("North_Campus", "A"), ("West_Campus", ""));
+                Assert.StartsWith("Same Demarcation text is provided for more than one selected Facilities.", Try());
+
+                // None asks first; answered No, it is not taken.
+                var none = Ui.Field<RadioButton>(form, "rb_None");
+                none.Checked = true;
+                Assert.StartsWith("Duplicate records between merged databases will not be identifiable.", Assert.Single(Ui.TakeMessages()));
+                Assert.False(none.Checked);
+                Assert.False(Ui.Field<Panel>(form, "migratePanel").Visible);
+            }, DialogResult.No);
+        }
+
+        [Fact]
+        public void VersionLabelOfEachMigrationWindowShowsTheVersion()
+        {
+            Sql.ResetWebDatabase();
+            InMigrationWindow<RDM_DBList>(true, form => Ui.Click(form, "lbl_Version_Click"));
+            InMigrationWindow<MergeLocations>(false, form => Ui.Click(form, "lbl_Version_Click"));
+
+            Assert.Equal(new[] { "Keystone 600 to KeystoneWeb Migration Tool version: 1.5.0.0" }, Ui.TakeMessages());
+        }
     }
 }
