@@ -51,7 +51,7 @@ namespace RDMExport.Tests
         /// modal dialog: the migration ends with Application.Exit, which under Mono disposes the
         /// window yet leaves a modal loop waiting. Returns the messages shown.
         /// </summary>
-        internal static string[] RunMigration<T>(bool plainMigration, Action<T> setUp) where T : Form
+        internal static string[] RunMigration<T>(bool plainMigration, Action<T> setUp, Action<T> during = null) where T : Form
         {
             LoggingHelper.Info("Test: " + typeof(T).Name);
             ServerDetails.Global_Partial_Connection_String = Sql.Server;
@@ -66,17 +66,21 @@ namespace RDMExport.Tests
                 var form = (T)Activator.CreateInstance(typeof(T));
                 form.Show();
                 setUp(form);
-                Migrate(form);
+                Migrate(form, () => during?.Invoke(form));
                 form.Dispose();
             });
             return Ui.TakeMessages();
         }
 
-        /// <summary>Clicks the migrate button and waits until the migration is over.</summary>
-        internal static void Migrate(Form form)
+        /// <summary>
+        /// Clicks the migrate button and waits until the migration is over. The steps run as it
+        /// starts, before the program can close the window.
+        /// </summary>
+        internal static void Migrate(Form form, Action during = null)
         {
             var worker = Ui.Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorkerProcess");
             Ui.Click(form, "btn_Load2SQL_Click");
+            during?.Invoke();
             Ui.PumpUntil(() => !worker.IsBusy);
         }
 
@@ -126,6 +130,31 @@ namespace RDMExport.Tests
             var opby = (string)Sql.Scalar("KeystoneWeb", "SELECT OPBY FROM Coremark WHERE KS600FacilityID = 1 AND KS600ID = 2");
             Assert.Equal(new[] { "AA1", "AB1" }, opby.Split(',').OrderBy(k => k));
             Assert.False(Sql.DatabaseExists("RDMDB"));
+        }
+
+        [Fact]
+        public void ShowDetailsSwapsTheLoadingPictureForTheLogText()
+        {
+            RunMigration<RDM_DBList>(true, form =>
+            {
+                var list = Ui.Field<CheckedListBox>(form, "chb_lst_FacilityDB");
+                list.SetItemChecked(list.Items.IndexOf("Main_Campus"), false);
+            }, form =>
+            {
+                var picture = Ui.Field<PictureBox>(form, "pictureBox_Loading");
+                var details = Ui.Field<TextBox>(form, "StatusText");
+                Assert.True(picture.Visible);
+                var showDetails = Ui.Field<CheckBox>(form, "checkShowDetails");
+                showDetails.Checked = true;
+                Assert.True(details.Visible);
+                Assert.False(picture.Visible);
+                // Under Mono the text box cannot take this test run's whole log (see README), so the
+                // details are hidden again before the timer's refresh would fill them.
+                showDetails.Checked = false;
+                Assert.False(details.Visible);
+                Assert.True(picture.Visible);
+            });
+            Assert.Equal(new[] { "201", "202" }, DoorsOf("North_Campus"));
         }
 
         [Theory]
