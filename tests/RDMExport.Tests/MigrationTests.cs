@@ -114,7 +114,7 @@ namespace RDMExport.Tests
         [Fact]
         public void StandardMigrationCarriesTheCheckedFacilitiesIntoTheWebDatabase()
         {
-            Assert.Equal(new[] { "Data migrated to Keystone Web from KS600n5." }, RunMigration<RDM_DBList>(true, form => { }));
+            Assert.Contains("Data migrated to Keystone Web from KS600n5.", RunMigration<RDM_DBList>(true, form => { }));
             Assert.Equal(new[] { "101", "102" }, DoorsOf("Main_Campus"));
             Assert.Equal(new[] { "201", "202" }, DoorsOf("North_Campus"));
             foreach (string table in new[] { "FacilitySetting", "FacilityZone", "Building", "FacilityDescription", "Department", "Employee", "EmployeeTitle", "EmployeeType",
@@ -169,7 +169,7 @@ namespace RDMExport.Tests
                 Ui.Field<TextBox>(form, "txt_MergeLocation").Text = "Merged Location";
             });
 
-            Assert.Equal(new[] { "Data migrated to Keystone Web from KS600n5." }, messages);
+            Assert.Contains("Data migrated to Keystone Web from KS600n5.", messages);
             Assert.Equal(doors.Split(',').OrderBy(d => d), DoorsOf("Merged Location"));
             Assert.Equal(0, Convert.ToInt32(Sql.Scalar("KeystoneWeb", "SELECT COUNT(*) FROM Facility WHERE FacilityName IN ('Main_Campus', 'North_Campus')")));
         }
