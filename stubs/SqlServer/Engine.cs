@@ -353,8 +353,6 @@ sealed class Session : IDisposable
     {
         var cmd = conn.CreateCommand();
         cmd.CommandText = sql;
-        if (Environment.GetEnvironmentVariable("SQLSTUB_TRACE") != null)
-            Console.Error.WriteLine("SQLite> " + sql);
         cmd.CommandTimeout = 0;
         foreach (var (name, value) in parameters)
             cmd.Parameters.AddWithValue(name, value ?? DBNull.Value);
