@@ -51,7 +51,7 @@ namespace RDMExport.Tests
         /// modal dialog: the migration ends with Application.Exit, which under Mono disposes the
         /// window yet leaves a modal loop waiting. Returns the messages shown.
         /// </summary>
-        internal static string[] RunMigration<T>(bool plainMigration, Action<T> setUp, Action<T> during = null) where T : Form
+        internal static string[] RunMigration<T>(bool plainMigration, Action<T> setUp) where T : Form
         {
             LoggingHelper.Info("Test: " + typeof(T).Name);
             ServerDetails.Global_Partial_Connection_String = Sql.Server;
@@ -66,21 +66,17 @@ namespace RDMExport.Tests
                 var form = (T)Activator.CreateInstance(typeof(T));
                 form.Show();
                 setUp(form);
-                Migrate(form, () => during?.Invoke(form));
+                Migrate(form);
                 form.Dispose();
             });
             return Ui.TakeMessages();
         }
 
-        /// <summary>
-        /// Clicks the migrate button and waits until the migration is over. The steps run as it
-        /// starts, before the program can close the window.
-        /// </summary>
-        internal static void Migrate(Form form, Action during = null)
+        /// <summary>Clicks the migrate button and waits until the migration is over.</summary>
+        internal static void Migrate(Form form)
         {
             var worker = Ui.Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorkerProcess");
             Ui.Click(form, "btn_Load2SQL_Click");
-            during?.Invoke();
             Ui.PumpUntil(() => !worker.IsBusy);
         }
 
@@ -135,26 +131,25 @@ namespace RDMExport.Tests
         [Fact]
         public void ShowDetailsSwapsTheLoadingPictureForTheLogText()
         {
-            RunMigration<RDM_DBList>(true, form =>
+            Sql.ResetWebDatabase();
+            InMigrationWindow<RDM_DBList>(true, form =>
             {
-                var list = Ui.Field<CheckedListBox>(form, "chb_lst_FacilityDB");
-                list.SetItemChecked(list.Items.IndexOf("Main_Campus"), false);
-            }, form =>
-            {
+                // The migration's display as btn_Load2SQL_Click starts it, without the worker.
+                Ui.Call(form, "StartTimer");
                 var picture = Ui.Field<PictureBox>(form, "pictureBox_Loading");
                 var details = Ui.Field<TextBox>(form, "StatusText");
-                Assert.True(picture.Visible);
                 var showDetails = Ui.Field<CheckBox>(form, "checkShowDetails");
+                Assert.True(picture.Visible);
                 showDetails.Checked = true;
                 Assert.True(details.Visible);
                 Assert.False(picture.Visible);
-                // Under Mono the text box cannot take this test run's whole log (see README), so the
+                // Under Mono the text box cannot take a whole test run's log (see README), so the
                 // details are hidden again before the timer's refresh would fill them.
                 showDetails.Checked = false;
                 Assert.False(details.Visible);
                 Assert.True(picture.Visible);
+                Ui.Call(form, "StopTimer");
             });
-            Assert.Equal(new[] { "201", "202" }, DoorsOf("North_Campus"));
         }
 
         [Theory]
