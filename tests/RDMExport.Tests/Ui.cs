@@ -48,7 +48,7 @@ namespace RDMExport.Tests
             return thread;
         }
 
-        public static void Run(Action steps, DialogResult answer = DialogResult.OK, int seconds = 300)
+        public static void Run(Action steps, DialogResult answer = DialogResult.OK, int seconds = 120)
         {
             lock (Messages) Messages.Clear();
             Exception failure = null;
@@ -89,7 +89,7 @@ namespace RDMExport.Tests
         }
 
         /// <summary>Lets the UI thread handle its messages until the condition holds.</summary>
-        public static void PumpUntil(Func<bool> condition, int seconds = 240)
+        public static void PumpUntil(Func<bool> condition, int seconds = 90)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
