@@ -181,7 +181,7 @@ namespace RDMExport
 
                 migrateProgressBar.Value = migrateProgressBar.Maximum;
                 MessageBox.Show("Data migrated to Keystone Web from KS600n5.");
-                // LoadData runs on the worker's thread; the windows are closed on their own.
+                // LoadData runs on the worker's thread; the windows are closed on their own (UI) thread.
                 Invoke(new Action(Application.Exit));
             }
             catch (Exception msgg)
