@@ -7,16 +7,22 @@ namespace RDMExport.Tests
 {
     public class MigrationTests
     {
+        /// <summary>Sets the globals as ConnectingToServer sets them past its checks, logging first as Program.Main does.</summary>
+        private static void SetGlobals<T>(bool plainMigration)
+        {
+            LoggingHelper.Info("Test: " + typeof(T).Name);
+            ServerDetails.Global_Partial_Connection_String = Sql.Server;
+            ServerDetails.Global_Destination_DBName = "KeystoneWeb";
+            ServerDetails.Global_PlainMigration = plainMigration;
+        }
+
         /// <summary>
         /// Sets the globals as ConnectingToServer sets them past its checks, runs CreateDB, and runs
         /// the steps on the migration window that it opens; the window is closed after them.
         /// </summary>
         internal static void InMigrationWindow<T>(bool plainMigration, Action<T> steps, DialogResult answer = DialogResult.OK) where T : Form
         {
-            LoggingHelper.Info("Test: " + typeof(T).Name);
-            ServerDetails.Global_Partial_Connection_String = Sql.Server;
-            ServerDetails.Global_Destination_DBName = "KeystoneWeb";
-            ServerDetails.Global_PlainMigration = plainMigration;
+            SetGlobals<T>(plainMigration);
             Exception failure = null;
             T window = null;
             Ui.Run(() =>
@@ -53,10 +59,7 @@ namespace RDMExport.Tests
         /// </summary>
         internal static string[] RunMigration<T>(bool plainMigration, Action<T> setUp) where T : Form
         {
-            LoggingHelper.Info("Test: " + typeof(T).Name);
-            ServerDetails.Global_Partial_Connection_String = Sql.Server;
-            ServerDetails.Global_Destination_DBName = "KeystoneWeb";
-            ServerDetails.Global_PlainMigration = plainMigration;
+            SetGlobals<T>(plainMigration);
             Sql.ResetWebDatabase();
             Sql.Scalar("master", "IF EXISTS(select * from sys.databases where name='RDMDB') DROP DATABASE [RDMDB]; CREATE DATABASE [RDMDB];");
             Ui.Run(() =>
