@@ -179,10 +179,14 @@ namespace RDMExport
                 IncrementProgressBar();
                 Log.Information("Completed cleanup of Keystone 600 data in Keystone Web database.");
 
-                migrateProgressBar.Value = migrateProgressBar.Maximum;
-                MessageBox.Show("Data migrated to Keystone Web from KS600n5.");
-                // LoadData runs on the worker's thread; the windows are closed on their own (UI) thread.
-                Invoke(new Action(Application.Exit));
+                // LoadData runs on the worker's thread; the end is shown and the windows are closed on
+                // their own (UI) thread, the only one that may use them.
+                Invoke(new Action(() =>
+                {
+                    migrateProgressBar.Value = migrateProgressBar.Maximum;
+                    MessageBox.Show("Data migrated to Keystone Web from KS600n5.");
+                    Application.Exit();
+                }));
             }
             catch (Exception msgg)
             {
@@ -834,6 +838,8 @@ namespace RDMExport
         private void StartTimer()
         {
             LogUpdateTimer = new System.Timers.Timer(500);
+            // Elapsed is raised on the window's own thread, which alone may change its controls.
+            LogUpdateTimer.SynchronizingObject = this;
             // Hook up the Elapsed event for the timer. 
             LogUpdateTimer.Elapsed += OnTimedEvent;
             LogUpdateTimer.AutoReset = true;
@@ -886,6 +892,12 @@ namespace RDMExport
 
         public void IncrementProgressBar(int amount = 1)
         {
+            // The worker's calls are handed to the window's own thread.
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new Action(() => IncrementProgressBar(amount)));
+                return;
+            }
             try
             {
                 this.migrateProgressBar.Value += amount;
