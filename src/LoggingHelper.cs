@@ -1,16 +1,18 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Serilog;
 
 namespace RDMExport
 {
     /// <summary>
-    /// One log file for the whole program: the first use sets up Serilog's static logger, so the
-    /// forms' own Log calls write to the same file.
+    /// One log file for each start of the program, named by its start time: the first use sets up
+    /// Serilog's static logger, so the forms' own Log calls write to the same file.
     /// </summary>
     public static class LoggingHelper
     {
-        public static readonly string LogFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RDMExport.log");
+        public static readonly string LogFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            "RDMExport_" + Process.GetCurrentProcess().StartTime.ToString("yyyyMMdd_HHmmss") + ".log");
 
         static LoggingHelper()
         {
@@ -24,7 +26,7 @@ namespace RDMExport
         public static void Error(string message) => Log.Error(message);
 
         /// <summary>
-        /// The whole log as it stands, read while the logger still writes to it.
+        /// This start's log as it stands, read while the logger still writes to it.
         /// </summary>
         public static string ReadLogFile()
         {

@@ -865,7 +865,13 @@ namespace RDMExport
         {
             if (checkShowDetails.Checked)
             {
-                StatusText.Text = LoggingHelper.ReadLogFile();
+                // Mono's text box takes about a second to take a log of 20 KB, longer than the
+                // timer's interval, so only what the log has gained since is appended.
+                string log = LoggingHelper.ReadLogFile();
+                if (log.StartsWith(StatusText.Text, StringComparison.Ordinal))
+                    StatusText.AppendText(log.Substring(StatusText.TextLength));
+                else
+                    StatusText.Text = log;
                 StatusText.SelectionStart = StatusText.TextLength;
                 StatusText.ScrollToCaret();
             }
