@@ -146,8 +146,13 @@ namespace RDMExport.Tests
                 showDetails.Checked = true;
                 Assert.True(details.Visible);
                 Assert.False(picture.Visible);
-                // Under Mono the text box cannot take a whole test run's log (see README), so the
-                // details are hidden again before the timer's refresh would fill them.
+                // The timer's refresh brings in what the log gains, on the window's own thread only:
+                // while that thread is busy, the text stays as it was.
+                const string line = "Show details: a line logged during the migration";
+                LoggingHelper.Info(line);
+                System.Threading.Thread.Sleep(1500);
+                Assert.DoesNotContain(line, details.Text);
+                Ui.PumpUntil(() => details.Text.Contains(line), 30);
                 showDetails.Checked = false;
                 Assert.False(details.Visible);
                 Assert.True(picture.Visible);
