@@ -46,7 +46,8 @@ namespace RDMExport
                 txt_DBName.Text = "KeystoneWeb";
                 lbl_Version.Text = Global_VersionInfo;
                 System.Threading.Thread populateSqlServerInfoThread = new System.Threading.Thread(LoadSQLServerInstances);
-                populateSqlServerInfoThread.Start();
+                // The thread starts once the window is loaded, when its handle exists for Invoke.
+                Load += (s, e) => populateSqlServerInfoThread.Start();
             }
             catch (Exception exp)
             {
@@ -66,15 +67,18 @@ namespace RDMExport
 
             using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view))
             {
-                var key = baseKey.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server\Instance Names\SQL");
-                if (key != null)
+                using (var key = baseKey.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server\Instance Names\SQL"))
                 {
-                    foreach (string instanceName in key.GetValueNames())
+                    if (key != null)
                     {
-                        //Read SQL Version
-                        string lvalue = key.GetValue(instanceName).ToString();
-                        string versionName = string.Format("{0}\\{1}", System.Environment.MachineName, instanceName);
-                        this.comboServerName.Items.Add(versionName);
+                        foreach (string instanceName in key.GetValueNames())
+                        {
+                            //Read SQL Version
+                            string lvalue = key.GetValue(instanceName).ToString();
+                            string versionName = string.Format("{0}\\{1}", System.Environment.MachineName, instanceName);
+                            // The list belongs to the window's thread, so the name is added there.
+                            this.Invoke(new Action(() => this.comboServerName.Items.Add(versionName)));
+                        }
                     }
                 }
             }
@@ -158,7 +162,8 @@ namespace RDMExport
                 }
                 else
                 {
-                    connection_String = "Password=" + txtboxPassword.Text.Trim() + ";Persist Security Info=True;User ID=" + txtboxUsername.Text.Trim() + ";Data Source=" + serverNameString;
+                    // The builder quotes a value that holds a semicolon, an equals sign or a quote.
+                    connection_String = new SqlConnectionStringBuilder { Password = txtboxPassword.Text.Trim(), PersistSecurityInfo = true, UserID = txtboxUsername.Text.Trim(), DataSource = serverNameString }.ConnectionString;
                 }
 
                 // This is stored before any check because CreateTables later builds its own
