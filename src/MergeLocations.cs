@@ -294,7 +294,9 @@ namespace RDMExport
                 }));
             }
             catch (Exception ex){
-                MessageBox.Show("Error occurred during migration process. See below for details.\n" + ex.Message);
+                // As the end is, messages are shown on the window's own thread: a box on the worker's
+                // thread can hang Mono while the log text scrolls.
+                Invoke(new Action(() => MessageBox.Show("Error occurred during migration process. See below for details.\n" + ex.Message)));
                 LoggingHelper.Error("LoadData() - Error : " + ex.Message);
             }
         }
@@ -563,6 +565,7 @@ namespace RDMExport
             catch (Exception ex)
             {
                 LoggingHelper.Error("Calculate OPBY :: Error: " + ex.Message);
+                throw;
             }
         }
         public void MergeStagingData(String PartialConnectionString, String DBName)
@@ -607,7 +610,7 @@ namespace RDMExport
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message);
+                    Invoke(new Action(() => MessageBox.Show(ex.Message)));
                     LoggingHelper.Info("MergeStagingData  :: Data migration failed with" + ex.Message);
                     try
                     {
@@ -615,8 +618,9 @@ namespace RDMExport
                     }
                     catch (Exception ex2)
                     {
-                        MessageBox.Show(ex2.Message);
+                        Invoke(new Action(() => MessageBox.Show(ex2.Message)));
                     }
+                    throw;
                 }
                 
             }
@@ -674,7 +678,7 @@ namespace RDMExport
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex.Message);
+                    Invoke(new Action(() => MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex.Message)));
                     LoggingHelper.Info("MigrateToKeystoneWeb  :: Data migration failed with" + ex.Message);
                     try
                     {
@@ -682,8 +686,9 @@ namespace RDMExport
                     }
                     catch (Exception ex2)
                     {
-                        MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex2.Message);
+                        Invoke(new Action(() => MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex2.Message)));
                     }
+                    throw;
                 }
             }
             LoggingHelper.Info("MigrateToKeystoneWeb  :: End");
@@ -708,8 +713,9 @@ namespace RDMExport
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("Data cleanup failed. See below for error details.\n\n Message: " + ex.Message);
+                    Invoke(new Action(() => MessageBox.Show("Data cleanup failed. See below for error details.\n\n Message: " + ex.Message)));
                     LoggingHelper.Error("Data cleanup failed with: " + ex.Message + ", Stack Trace: " + ex.StackTrace);
+                    throw;
                 }
             }
 

@@ -190,7 +190,9 @@ namespace RDMExport
             }
             catch (Exception msgg)
             {
-                MessageBox.Show("Error occurred during migration process. See below for details." + "\n" + msgg.Message);
+                // As the end is, messages are shown on the window's own thread: a box on the worker's
+                // thread can hang Mono while the log text scrolls.
+                Invoke(new Action(() => MessageBox.Show("Error occurred during migration process. See below for details." + "\n" + msgg.Message)));
                 Log.Error($"LoadData() - Error : {msgg.Message}");
             }
         }
@@ -262,7 +264,8 @@ namespace RDMExport
             {
                 Log.Information("MigrateToStaging  :: SQLConnection Open");
                 conn.InfoMessage += new SqlInfoMessageEventHandler(conn_InfoMessage);
-                conn.FireInfoMessageEventOnUserErrors = true;
+                // An error in the script throws, so the migration stops there instead of going on.
+                conn.FireInfoMessageEventOnUserErrors = false;
                 conn.Open();
                 using (SqlCommand comm = new SqlCommand(sCommand.ToString(), conn))
                 {
@@ -335,7 +338,8 @@ namespace RDMExport
             using (SqlConnection conn = new SqlConnection(SPCS))
             {
                 conn.InfoMessage += new SqlInfoMessageEventHandler(conn_InfoMessage);
-                conn.FireInfoMessageEventOnUserErrors = true;
+                // An error in the script throws, so the migration stops there instead of going on.
+                conn.FireInfoMessageEventOnUserErrors = false;
                 Log.Information("MigrateExistingWebData...");
                 conn.Open();
                 using (SqlCommand comm = new SqlCommand(sCommand.ToString(), conn))
@@ -480,6 +484,7 @@ namespace RDMExport
             catch (Exception ex)
             {
                 Log.Error($"Calculate OPBY :: Error: {ex.Message}");
+                throw;
             }
         }
         public void MigrateToKeystoneWeb(String PartialConnectionString, String DBName)
@@ -514,7 +519,8 @@ namespace RDMExport
             {
                 Log.Information("MigrateToKeystoneWeb  :: SQLConnection Open");
                 conn.InfoMessage += new SqlInfoMessageEventHandler(conn_InfoMessage);
-                conn.FireInfoMessageEventOnUserErrors = true;
+                // An error in the script throws, so the transaction is rolled back, not committed.
+                conn.FireInfoMessageEventOnUserErrors = false;
                 Log.Information("Migrate to ks web...");
                 conn.Open();
 
@@ -542,7 +548,7 @@ namespace RDMExport
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex.Message + " Stack trace: " + ex.StackTrace);
+                    Invoke(new Action(() => MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex.Message + " Stack trace: " + ex.StackTrace)));
                     Log.Error($"MigrateToKeystoneWeb  :: Data migration failed with{ex.Message}");
                     Log.Error($"Stack Trace: {ex.StackTrace}");
                     try
@@ -551,8 +557,9 @@ namespace RDMExport
                     }
                     catch (Exception ex2)
                     {
-                        MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex2.Message + " " + ex2.StackTrace);
+                        Invoke(new Action(() => MessageBox.Show("Data migration failed. See below for error details.\n\n Message: " + ex2.Message + " " + ex2.StackTrace)));
                     }
+                    throw;
                 }
             }
 
@@ -582,8 +589,9 @@ namespace RDMExport
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("Data cleanup failed. See below for error details.\n\n Message: " + ex.Message);
+                    Invoke(new Action(() => MessageBox.Show("Data cleanup failed. See below for error details.\n\n Message: " + ex.Message)));
                     Log.Error($"Data cleanup failed with: {ex.Message}, Stack Trace: {ex.StackTrace}");
+                    throw;
                 }
             }
 

@@ -177,6 +177,38 @@ namespace RDMExport.Tests
             Assert.Equal(0, Convert.ToInt32(Sql.Scalar("KeystoneWeb", "SELECT COUNT(*) FROM Facility WHERE FacilityName IN ('Main_Campus', 'North_Campus')")));
         }
 
+        [Fact]
+        public void MigrationThatFailsSaysSoAndDoesNotCarryHalfOfItIntoTheWebDatabase()
+        {
+            // A web database without the Hook table: the last script fails part way through, while
+            // the log text is shown.
+            string[] Fail<T>(bool plainMigration, Action<T> setUp) where T : Form => RunMigration<T>(plainMigration, form =>
+            {
+                Sql.Scalar("KeystoneWeb", "DROP TABLE Hook");
+                Ui.Field<CheckBox>(form, "checkShowDetails").Checked = true;
+                setUp(form);
+            });
+            foreach (string[] messages in new[]
+            {
+                Fail<RDM_DBList>(true, form => { }),
+                Fail<MergeLocations>(false, form =>
+                {
+                    SelectFacilities(form, ("Main_Campus", "A"), ("North_Campus", ""));
+                    Ui.Field<TextBox>(form, "txt_MergeLocation").Text = "Merged Location";
+                }),
+            })
+            {
+                Assert.DoesNotContain("Data migrated to Keystone Web from KS600n5.", messages);
+                Assert.Contains(messages, m => m.StartsWith("Error occurred during migration process."));
+                Assert.Equal("West_Campus", Sql.Scalar("KeystoneWeb", "SELECT STUFF((SELECT ','+FacilityName FROM Facility FOR XML PATH('')),1,1,'')"));
+            }
+
+            // The OPBY procedure fails after the data is in: the migration is not reported as done.
+            string[] opby = RunMigration<RDM_DBList>(true, form => Sql.Scalar("KeystoneWeb", "ALTER TABLE Coremark DROP COLUMN OPBY"));
+            Assert.DoesNotContain("Data migrated to Keystone Web from KS600n5.", opby);
+            Assert.Contains(opby, m => m.StartsWith("Error occurred during migration process."));
+        }
+
         internal static void SelectFacilities(MergeLocations form, params (string Facility, string Demarcation)[] selected)
         {
             foreach (DataGridViewRow row in Ui.Field<DataGridView>(form, "dgv_Facilities").Rows)
