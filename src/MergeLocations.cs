@@ -762,6 +762,7 @@ namespace RDMExport
             txt_MergeLocation.Enabled = true;
             rb_Suffix.Enabled = true;
             rb_Prefix.Enabled = true;
+            rb_None.Enabled = true;
         }
         private static void ExportProductData(Database prodDb)
         {
