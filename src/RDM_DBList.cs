@@ -190,8 +190,8 @@ namespace RDMExport
             }
             catch (Exception msgg)
             {
-                // As the end is, messages are shown on the window's own thread: a box on the worker's
-                // thread can hang Mono while the log text scrolls.
+                // Like the end, the message is shown on the window's own thread: a message box on the
+                // worker's thread can hang Mono while the log text scrolls.
                 Invoke(new Action(() => MessageBox.Show("Error occurred during migration process. See below for details." + "\n" + msgg.Message)));
                 Log.Error($"LoadData() - Error : {msgg.Message}");
             }
