@@ -73,11 +73,9 @@ namespace RDMExport
                     {
                         foreach (string instanceName in key.GetValueNames())
                         {
-                            //Read SQL Version
-                            string lvalue = key.GetValue(instanceName).ToString();
-                            string versionName = string.Format("{0}\\{1}", System.Environment.MachineName, instanceName);
+                            string serverInstanceName = string.Format("{0}\\{1}", System.Environment.MachineName, instanceName);
                             // The list belongs to the window's thread, so the name is added there.
-                            this.Invoke(new Action(() => this.comboServerName.Items.Add(versionName)));
+                            this.Invoke(new Action(() => this.comboServerName.Items.Add(serverInstanceName)));
                         }
                     }
                 }
@@ -222,7 +220,7 @@ namespace RDMExport
         {
             // With Windows authentication the credential boxes are unused, so their group is
             // disabled.
-            grpboxMixed.Enabled = chkboxWinAutenticated.Checked ? false : true;
+            grpboxMixed.Enabled = !chkboxWinAutenticated.Checked;
         }
 
         /// <summary>
@@ -288,11 +286,9 @@ namespace RDMExport
             // spliced in quoted.
             var query = "IF EXISTS(select * from sys.databases where name=@dbName) BEGIN ALTER DATABASE " + quotedDBName + " SET SINGLE_USER WITH ROLLBACK IMMEDIATE; DROP DATABASE " + quotedDBName + " END; CREATE DATABASE " + quotedDBName + ";";
 
-            string myconn = connection_String;
-
             try
             {
-                using (SqlConnection conn = new SqlConnection(myconn))
+                using (SqlConnection conn = new SqlConnection(connection_String))
                 {
                     conn.Open();
                     using (SqlCommand CreateCMD = new SqlCommand(query, conn))
@@ -307,7 +303,7 @@ namespace RDMExport
                 // CreateTables connects with Global_Partial_Connection_String plus this catalog,
                 // not with connection_String, so that field must already be set.
                 CreateTables(RDM_FacilityDB);
-                Form windows = Global_PlainMigration ? (Form)new RDM_DBList() : new MergeLocations();
+                Form windows = Global_PlainMigration ? new RDM_DBList() : new MergeLocations();
                 windows.ShowDialog();
 
             }
