@@ -37,8 +37,8 @@ namespace RDMExport
             migratePanel.Visible = false;
             ModifyProgressBarColor.SetState(migrateProgressBar, 2);
             GetFacilityDatabases();
-            String partialconnectionstring = ConfigurationManager.AppSettings["FacilityDB"];
-            MigrateExistingWebDataToStaging(ServerDetails.Global_Partial_Connection_String, partialconnectionstring);
+            String stagingDBName = ConfigurationManager.AppSettings["FacilityDB"];
+            MigrateExistingWebDataToStaging(ServerDetails.Global_Partial_Connection_String, stagingDBName);
 
             lbl_Version.Text = ServerDetails.Global_VersionInfo;
 
@@ -271,9 +271,9 @@ namespace RDMExport
                 }
 
                 LoggingHelper.Info("Migration from RDM to SQL  DB is completed for selected databases.");
-                String partialconnectionstring = ConfigurationManager.AppSettings["FacilityDB"];
+                String stagingDBName = ConfigurationManager.AppSettings["FacilityDB"];
                 String dbName = ServerDetails.Global_Destination_DBName;
-                MigrateToStaging(PartialConnectionString, partialconnectionstring);
+                MigrateToStaging(PartialConnectionString, stagingDBName);
                 IncrementProgressBar();
                 MergeStagingData(PartialConnectionString, dbName);
                 IncrementProgressBar();
@@ -435,21 +435,21 @@ namespace RDMExport
             }
         }
 
-        public void CreateStackingSP(String Sta_PartialConnectionString, String Sta_DBName)
+        public void CreateStackingSP(String PartialConnectionString, String DBName)
         {
-            String CalculateConnectionStaging = Sta_PartialConnectionString + ";" + "Initial Catalog=" + Sta_DBName;
+            String connectionString = PartialConnectionString + ";" + "Initial Catalog=" + DBName;
 
-            String sql1 = "SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[usp_Coremark_SelectivityStacking_Migration]') AND type in (N'P', N'PC')";
-            int sq1Exists = 0;
+            String spExistsQuery = "SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[usp_Coremark_SelectivityStacking_Migration]') AND type in (N'P', N'PC')";
+            int spExists = 0;
 
-            using (SqlConnection cn = new SqlConnection(CalculateConnectionStaging))
+            using (SqlConnection cn = new SqlConnection(connectionString))
             {
                 cn.Open();
-                sq1Exists = Convert.ToInt32(new SqlCommand(sql1, cn).ExecuteScalar());
+                spExists = Convert.ToInt32(new SqlCommand(spExistsQuery, cn).ExecuteScalar());
                 cn.Close();
             }
 
-            if (sq1Exists != 1)
+            if (spExists != 1)
             {
                 StringBuilder queryStaging = new StringBuilder();
 
@@ -468,7 +468,7 @@ namespace RDMExport
                 }
 
 
-                using (SqlConnection cn = new SqlConnection(CalculateConnectionStaging))
+                using (SqlConnection cn = new SqlConnection(connectionString))
                 {
                     cn.Open();
                     using (SqlCommand cmd = new SqlCommand(queryStaging.ToString(), cn))
@@ -481,34 +481,34 @@ namespace RDMExport
             }
         }
 
-        public void CreateOPBYSP(String Sta_PartialConnectionString, String Sta_DBName)
+        public void CreateOPBYSP(String PartialConnectionString, String DBName)
         {
-            String CalculateConnectionStaging = Sta_PartialConnectionString + ";" + "Initial Catalog=" + Sta_DBName;
+            String connectionString = PartialConnectionString + ";" + "Initial Catalog=" + DBName;
 
-            String sql1 = "SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[usp_Coremark_OPBY_Migration]') AND type in (N'P', N'PC')";
-            int sq1Exists = 0;
+            String spExistsQuery = "SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[usp_Coremark_OPBY_Migration]') AND type in (N'P', N'PC')";
+            int spExists = 0;
 
-            using (SqlConnection cn = new SqlConnection(CalculateConnectionStaging))
+            using (SqlConnection cn = new SqlConnection(connectionString))
             {
                 cn.Open();
-                sq1Exists = Convert.ToInt32(new SqlCommand(sql1, cn).ExecuteScalar());
+                spExists = Convert.ToInt32(new SqlCommand(spExistsQuery, cn).ExecuteScalar());
                 cn.Close();
             }
 
             //Recreate OPBY stored procedure to get parameter updates
-            if (sq1Exists == 1)
+            if (spExists == 1)
             {
-                using (SqlConnection cn = new SqlConnection(CalculateConnectionStaging))
+                using (SqlConnection cn = new SqlConnection(connectionString))
                 {
                     cn.Open();
                     var dropOPBY = new SqlCommand("DROP PROCEDURE [dbo].[usp_Coremark_OPBY_Migration]", cn);
                     dropOPBY.ExecuteNonQuery();
                     cn.Close();
-                    sq1Exists = 0;
+                    spExists = 0;
                 }
             }
 
-            if (sq1Exists != 1)
+            if (spExists != 1)
             {
                 StringBuilder queryStaging = new StringBuilder();
 
@@ -527,7 +527,7 @@ namespace RDMExport
                 }
 
 
-                using (SqlConnection cn = new SqlConnection(CalculateConnectionStaging))
+                using (SqlConnection cn = new SqlConnection(connectionString))
                 {
                     cn.Open();
                     using (SqlCommand cmd = new SqlCommand(queryStaging.ToString(), cn))
@@ -539,10 +539,10 @@ namespace RDMExport
                 }
             }
         }
-        public void CalculateOPBY(String Sta_PartialConnectionString, String Sta_DBName)
+        public void CalculateOPBY(String PartialConnectionString, String DBName)
         {
             LoggingHelper.Info("Calculate OPBY :: Start");
-            String CalculateConnectionStaging = Sta_PartialConnectionString + ";" + "Initial Catalog=" + Sta_DBName;
+            String connectionString = PartialConnectionString + ";" + "Initial Catalog=" + DBName;
 
             string query = "DECLARE @FacilityIDs VARCHAR(2000); " +
                             "SELECT @FacilityIDs = STUFF((SELECT ','+CAST(FacilityID AS VARCHAR(10))" +
@@ -552,7 +552,7 @@ namespace RDMExport
 
             try
             {
-                using (SqlConnection cn = new SqlConnection(CalculateConnectionStaging))
+                using (SqlConnection cn = new SqlConnection(connectionString))
                 {
                     cn.Open();
                     SqlCommand sqlCommand = new SqlCommand(query, cn);
@@ -897,8 +897,8 @@ namespace RDMExport
 
         private void lbl_Version_Click(object sender, EventArgs e)
         {
-            var assembly = Assembly.GetExecutingAssembly().GetName();
-            MessageBox.Show("Keystone 600 to KeystoneWeb Migration Tool version: " + assembly.Version);
+            var assemblyName = Assembly.GetExecutingAssembly().GetName();
+            MessageBox.Show("Keystone 600 to KeystoneWeb Migration Tool version: " + assemblyName.Version);
         }
 
         private void StartTimer()

@@ -14,9 +14,9 @@ namespace RDMExport
         {
             // The version is read from the assembly's metadata, so the banner shows whatever
             // version the build stamped.
-            var version = typeof(Program).Assembly.GetName();
+            var assemblyName = typeof(Program).Assembly.GetName();
             LoggingHelper.Info($"===========================================");
-            LoggingHelper.Info($" Keystone Migration Tool {version.Version}");
+            LoggingHelper.Info($" Keystone Migration Tool {assemblyName.Version}");
             LoggingHelper.Info($"===========================================");
             // Only exceptions that reach Application.Run are caught here. The banner above is
             // logged before the try.

@@ -36,8 +36,8 @@ namespace RDMExport
             chkbox_MigrateAll.Checked = true;
             GetFacilityDatabases();
             GetReadonlyDatabases();
-            String PartialConnectionString = ConfigurationManager.AppSettings["FacilityDB"]; ;
-            MigrateExistingWebDataToStaging(ServerDetails.Global_Partial_Connection_String, PartialConnectionString);
+            String stagingDBName = ConfigurationManager.AppSettings["FacilityDB"];
+            MigrateExistingWebDataToStaging(ServerDetails.Global_Partial_Connection_String, stagingDBName);
             migrateProgressBar.Minimum = 0;
             migrateProgressBar.Maximum = 48;
         }
@@ -165,17 +165,17 @@ namespace RDMExport
                 Log.Information("Migration from RDM to SQL  DB is completed for selected databases.");
 
                 /** Load from Intermediate Database to Staging SQL Database **/
-                String Sta_PartialConnectionString = ConfigurationManager.AppSettings["FacilityDB"];
-                string Sta_DBName = ServerDetails.Global_Destination_DBName;
-                MigrateToStaging(PartialConnectionString, Sta_PartialConnectionString);
+                String stagingDBName = ConfigurationManager.AppSettings["FacilityDB"];
+                string webDBName = ServerDetails.Global_Destination_DBName;
+                MigrateToStaging(PartialConnectionString, stagingDBName);
                 IncrementProgressBar();
                 Log.Information("Migration to Staging SQL DB is completed for selected databases.");
 
-                MigrateToKeystoneWeb(PartialConnectionString, Sta_DBName);
+                MigrateToKeystoneWeb(PartialConnectionString, webDBName);
                 IncrementProgressBar();
                 Log.Information("Migration from Staging to KEYSTONE WEB DB is completed.");
 
-                CleanUpKeystoneData(PartialConnectionString, Sta_DBName);
+                CleanUpKeystoneData(PartialConnectionString, webDBName);
                 IncrementProgressBar();
                 Log.Information("Completed cleanup of Keystone 600 data in Keystone Web database.");
 
@@ -188,20 +188,19 @@ namespace RDMExport
                     Application.Exit();
                 }));
             }
-            catch (Exception msgg)
+            catch (Exception ex)
             {
                 // Like the end, the message is shown on the window's own thread: a message box on the
                 // worker's thread can hang Mono while the log text scrolls.
-                Invoke(new Action(() => MessageBox.Show("Error occurred during migration process. See below for details." + "\n" + msgg.Message)));
-                Log.Error($"LoadData() - Error : {msgg.Message}");
+                Invoke(new Action(() => MessageBox.Show("Error occurred during migration process. See below for details." + "\n" + ex.Message)));
+                Log.Error($"LoadData() - Error : {ex.Message}");
             }
         }
 
         public String EncryptData(String clearText)
         {
             byte[] encBytes = EncryptStringToBytes_Aes(clearText, myKey, myIV);
-            String enc = System.Text.Encoding.UTF8.GetString(encBytes);
-            return enc;
+            return System.Text.Encoding.UTF8.GetString(encBytes);
         }
 
         static byte[] EncryptStringToBytes_Aes(string plainText, byte[] Key, byte[] IV)
@@ -224,9 +223,7 @@ namespace RDMExport
                 string enc = Convert.ToBase64String(
                     encryptor.TransformFinalBlock(arrClearText, 0, arrClearText.Length));
 
-                byte[] encBytes = System.Text.Encoding.UTF8.GetBytes(enc);
-
-                return encBytes;
+                return System.Text.Encoding.UTF8.GetBytes(enc);
             }
         }
 
@@ -351,12 +348,12 @@ namespace RDMExport
             }
         }
 
-        public void CreateStackingSP(String Sta_PartialConnectionString, String Sta_DBName)
+        public void CreateStackingSP(String PartialConnectionString, String DBName)
         {
-            String Sta_SPCS = Sta_PartialConnectionString + ";Initial Catalog=" + Sta_DBName;
+            String SPCS = PartialConnectionString + ";Initial Catalog=" + DBName;
             string sSql = "SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[usp_Coremark_SelectivityStacking_Migration]') AND type in (N'P', N'PC')";
             Int32 iFound = 0;
-            using (SqlConnection conn = new SqlConnection(Sta_SPCS))
+            using (SqlConnection conn = new SqlConnection(SPCS))
             {
                 Log.Information("Creating Stacking...");
                 conn.InfoMessage += new SqlInfoMessageEventHandler(conn_InfoMessage);
@@ -369,7 +366,7 @@ namespace RDMExport
 
             if (iFound == 1)
             {
-                using (SqlConnection conn = new SqlConnection(Sta_SPCS))
+                using (SqlConnection conn = new SqlConnection(SPCS))
                 {
                     conn.Open();
                     SqlCommand comm;
@@ -395,7 +392,7 @@ namespace RDMExport
                     }
                 }
 
-                using (SqlConnection conn = new SqlConnection(Sta_SPCS))
+                using (SqlConnection conn = new SqlConnection(SPCS))
                 {
                     conn.Open();
                     using (SqlCommand comm = new SqlCommand(sb_Stacking.ToString(), conn))
@@ -408,12 +405,12 @@ namespace RDMExport
             }
         }
 
-        public void CreateOPBYSP(String Sta_PartialConnectionString, String Sta_DBName)
+        public void CreateOPBYSP(String PartialConnectionString, String DBName)
         {
-            String Sta_SPCS = Sta_PartialConnectionString + ";Initial Catalog=" + Sta_DBName;
+            String SPCS = PartialConnectionString + ";Initial Catalog=" + DBName;
             string sSql = "SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[usp_Coremark_OPBY_Migration]') AND type in (N'P', N'PC')";
             Int32 iFound = 0;
-            using (SqlConnection conn = new SqlConnection(Sta_SPCS))
+            using (SqlConnection conn = new SqlConnection(SPCS))
             {
                 conn.Open();
                 SqlCommand comm = new SqlCommand(sSql, conn);
@@ -423,7 +420,7 @@ namespace RDMExport
 
             if (iFound == 1)
             {
-                using (SqlConnection conn = new SqlConnection(Sta_SPCS))
+                using (SqlConnection conn = new SqlConnection(SPCS))
                 {
                     conn.Open();
                     SqlCommand comm;
@@ -449,7 +446,7 @@ namespace RDMExport
                     }
                 }
 
-                using (SqlConnection conn = new SqlConnection(Sta_SPCS))
+                using (SqlConnection conn = new SqlConnection(SPCS))
                 {
                     conn.Open();
                     using (SqlCommand comm = new SqlCommand(sb_Stacking.ToString(), conn))
@@ -462,15 +459,15 @@ namespace RDMExport
             }
         }
 
-        public void CalculateOPBY(String Sta_PartialConnectionString, String Sta_DBName)
+        public void CalculateOPBY(String PartialConnectionString, String DBName)
         {
             Log.Information("Calculate OPBY :: Start");
-            String Sta_SPCS = Sta_PartialConnectionString + ";Initial Catalog=" + Sta_DBName;
+            String SPCS = PartialConnectionString + ";Initial Catalog=" + DBName;
 
             try
             {
                 String cmdText = "DECLARE @FacilityIDs VARCHAR(2000); SELECT @FacilityIDs = STUFF((SELECT ','+CAST(FacilityID AS VARCHAR(10))FROM RDMDB..RDM_Facility FOR XML PATH('')),1,1,''); EXEC usp_Coremark_OPBY_Migration @FacilityIDs;";
-                using (SqlConnection conn = new SqlConnection(Sta_SPCS))
+                using (SqlConnection conn = new SqlConnection(SPCS))
                 {
                     conn.Open();
                     SqlCommand comm;
