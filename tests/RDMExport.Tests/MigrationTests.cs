@@ -17,12 +17,14 @@ namespace RDMExport.Tests
         }
 
         /// <summary>
-        /// Sets the globals as ConnectingToServer sets them past its checks, runs CreateDB, and runs
-        /// the steps on the migration window that it opens; the window is closed after them.
+        /// Sets the globals as ConnectingToServer sets them past its checks, runs CreateDB on the
+        /// seeded web database, and runs the steps on the migration window that it opens; the
+        /// window is closed after them.
         /// </summary>
         internal static void InMigrationWindow<T>(bool plainMigration, Action<T> steps, DialogResult answer = DialogResult.OK) where T : Form
         {
             SetGlobals<T>(plainMigration);
+            Sql.ResetWebDatabase();
             Exception failure = null;
             T window = null;
             Ui.Run(() =>
@@ -92,7 +94,6 @@ namespace RDMExport.Tests
         [Fact]
         public void FacilityListLeavesOutWhatTheWebDatabaseHoldsAndChecksAll()
         {
-            Sql.ResetWebDatabase();
             InMigrationWindow<RDM_DBList>(true, form =>
             {
                 var list = Ui.Field<CheckedListBox>(form, "chb_lst_FacilityDB");
@@ -134,7 +135,6 @@ namespace RDMExport.Tests
         [Fact]
         public void ShowDetailsSwapsTheLoadingPictureForTheLogText()
         {
-            Sql.ResetWebDatabase();
             InMigrationWindow<RDM_DBList>(true, form =>
             {
                 // The migration's display as btn_Load2SQL_Click starts it, without the worker.
@@ -224,7 +224,6 @@ namespace RDMExport.Tests
         [Fact]
         public void MergeRulesStopTheMigrationWithTheirMessage()
         {
-            Sql.ResetWebDatabase();
             InMigrationWindow<MergeLocations>(false, form =>
             {
                 var name = Ui.Field<TextBox>(form, "txt_MergeLocation");
@@ -260,7 +259,6 @@ namespace RDMExport.Tests
         [Fact]
         public void VersionLabelOfEachMigrationWindowShowsTheVersion()
         {
-            Sql.ResetWebDatabase();
             InMigrationWindow<RDM_DBList>(true, form => Ui.Click(form, "lbl_Version_Click"));
             InMigrationWindow<MergeLocations>(false, form => Ui.Click(form, "lbl_Version_Click"));
 
